@@ -938,16 +938,16 @@ namespace SmartMp3Tagger
 			TimeSpan ts = fin.Subtract (startT);
 			if (noError) 
 			{
-				// The parts of the elapsed time are not zero-padded. For example, 1 minute 5.03
-				// seconds shows as 0:1:5,30.
-				MessageBox.Show (this, "Completed in " + ts.Hours + ":" + ts.Minutes + ":" + ts.Seconds + "," + ts.Milliseconds, "MP3 ST", MessageBoxButtons.OK, MessageBoxIcon.None);
+				// Hours, minutes and seconds are not zero-padded, the milliseconds are padded to
+				// three digits. For example, 1 minute 5.03 seconds shows as 0:1:5,030.
+				MessageBox.Show (this, "Completed in " + ts.Hours + ":" + ts.Minutes + ":" + ts.Seconds + "," + ts.Milliseconds.ToString ("000"), "MP3 ST", MessageBoxButtons.OK, MessageBoxIcon.None);
 			}
 			else 
 			{
 				ErrorsForm f = new ErrorsForm (errors);
 				f.ShowDialog (this);
                 
-				MessageBox.Show (this, "Completed in " + ts.Hours + ":" + ts.Minutes + ":" + ts.Seconds + "," + ts.Milliseconds, "MP3 ST", MessageBoxButtons.OK, MessageBoxIcon.None);
+				MessageBox.Show (this, "Completed in " + ts.Hours + ":" + ts.Minutes + ":" + ts.Seconds + "," + ts.Milliseconds.ToString ("000"), "MP3 ST", MessageBoxButtons.OK, MessageBoxIcon.None);
 				
 			}
 		}

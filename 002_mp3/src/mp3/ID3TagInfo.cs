@@ -482,12 +482,13 @@ namespace mp3
 		}		
 
         /// <summary>
-        /// Copies only the placeholder table; the tag values are not carried over to the clone.
+        /// Copies the placeholder table and the tag values into the clone.
         /// </summary>
         public ID3TagInfo Clone()
         {
             ID3TagInfo clone = new ID3TagInfo(filePath, fileFileName);
             clone.tags = (Hashtable) tags.Clone();
+            clone.id3v2Tags = (Hashtable) id3v2Tags.Clone();
             return clone;
         }
 	}

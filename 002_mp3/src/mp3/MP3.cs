@@ -61,7 +61,8 @@ namespace mp3
 			this.id3Artist			= pInfo.GetString("id3Artist");
 			this.id3Album			= pInfo.GetString("id3Album");
 			this.id3Year			= pInfo.GetInt32("id3Year");
-			this.id3Comment			= pInfo.GetString("id3Comment");		
+			// The stored comment already holds its language prefix, so it bypasses the setter.
+			this.setTagValue(ID3v2.COMM, pInfo.GetString("id3Comment"));
 			this.id3TrackNumber		= pInfo.GetInt32("id3TrackNumber");
 			this.id3Genre			= pInfo.GetInt32("id3Genre");
 			
@@ -252,14 +253,13 @@ namespace mp3
 		}
 		
 		/// <summary>
-		/// Unboxing a missing frame throws, so TLEN must be set before this is read, including
-		/// during serialization.
+		/// A missing TLEN frame reads as 0.
 		/// </summary>
 		public virtual int id3v2Length 
 		{
 			get 
 			{
-				return (int) id3v2Tags[ID3v2.TLEN];
+				return (int) (id3v2Tags[ID3v2.TLEN]==null ? 0 : id3v2Tags[ID3v2.TLEN]);
 			}
 			set
 			{
@@ -268,13 +268,13 @@ namespace mp3
 		}
 
 		/// <summary>
-		/// Same rule as id3v2Length: TSIZ must be present before this is read.
+		/// Same rule as id3v2Length: a missing TSIZ frame reads as 0.
 		/// </summary>
 		public virtual int id3v2Size 
 		{
 			get 
 			{
-				return (int) id3v2Tags[ID3v2.TSIZ];
+				return (int) (id3v2Tags[ID3v2.TSIZ]==null ? 0 : id3v2Tags[ID3v2.TSIZ]);
 			}
 			set
 			{

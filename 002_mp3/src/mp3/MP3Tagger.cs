@@ -5,8 +5,6 @@ using System.Text;
 
 //my lib
 using com.solrofen.common;
-using com.solrofen.win32native.disk_access;
-using mp3.plugin;
 using mp3.MPEG;
 using mp3.util;
 using mp3.File_Level;

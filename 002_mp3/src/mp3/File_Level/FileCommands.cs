@@ -188,8 +188,8 @@ using System.Windows.Forms;
                 try
                 {
                     // Writes in place only when an old tag exists and the new one fits within its
-                    // area; otherwise a .new copy is made holding the tag and then the whole
-                    // original file.
+                    // area; otherwise a .new copy is made holding the tag and then the original
+                    // file without its old tag area.
                     if (parammp3.metaData_hasID3v2Tag && !(write_index > parammp3.metaData_mpegFramesWithPaddingFileOffset))
                         myFile = new FileStream(parammp3.fileComplete, FileMode.Open, FileAccess.ReadWrite, FileShare.Read, 4096);
                     else
@@ -199,12 +199,13 @@ using System.Windows.Forms;
                     // In place, it writes exactly the old area length so the audio frames that
                     // follow stay where they are.
                     myFile.Write(id3v2data, 0, !parammp3.metaData_hasID3v2Tag || write_index > parammp3.metaData_mpegFramesWithPaddingFileOffset ? id3v2data.Length : parammp3.metaData_mpegFramesWithPaddingFileOffset);
-                    // When a tag existed but the new one did not fit, the .new file is written and
-                    // closed without copying the audio or replacing the original.
-                    if (!parammp3.metaData_hasID3v2Tag) //Copy it
+                    // When a tag existed but the new one did not fit, the audio after the old tag
+                    // area is copied behind the new tag.
+                    if (!parammp3.metaData_hasID3v2Tag || write_index > parammp3.metaData_mpegFramesWithPaddingFileOffset) //Copy it
                     {
                         int read = 0; byte[] buffer = new byte[4096];
                         FileStream smyFile = new FileStream(parammp3.fileComplete, FileMode.Open, FileAccess.Read, FileShare.Read, 4096);
+                        if (parammp3.metaData_hasID3v2Tag) smyFile.Seek(parammp3.metaData_mpegFramesWithPaddingFileOffset, SeekOrigin.Begin);
                         while (((read = smyFile.Read(buffer, 0, 4096))) > 0) myFile.Write(buffer, 0, read);
                         myFile.Close();
                         smyFile.Close();
@@ -287,9 +288,8 @@ using System.Windows.Forms;
 
         public static bool renameFile(string pOldFileName, string pNewFileName) {
             bool ok = false;
-            // The new name must contain a backslash, or Substring receives -1 and throws outside
-            // the try.
-            string sFolder = pNewFileName.Substring(0, pNewFileName.LastIndexOf("\\"));
+            // The folder is the part before the platform's last directory separator.
+            string sFolder = Path.GetDirectoryName(pNewFileName);
             try {
                 if (!System.IO.Directory.Exists(sFolder))
                   System.IO.Directory.CreateDirectory(sFolder);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Text.RegularExpressions;
 using mp3;
+using mp3.File_Level;
 using System.Windows.Forms;
 
 namespace Free_Jukebox.MileRix.mp3_Manipulation
@@ -17,7 +18,7 @@ namespace Free_Jukebox.MileRix.mp3_Manipulation
 			foreach(String fileKey in pSelectedRows)
 			{
 				mp3 = (MP3) pMp3Hashtable [fileKey];
-				ChangeFilename.toFormat(mp3, pFormat);
+				FileCommands.renameFile(mp3.fileComplete, mp3.filePath + ChangeFilename.toFormat(mp3, pFormat));
 			}
 		}
 	}
@@ -108,8 +109,8 @@ namespace Free_Jukebox.MileRix.mp3_Manipulation
 		
 		public static void fromFolder (ref MP3 pMp3)
 		{
-			String path = pMp3.filePath;
-			String[] pathElements = path.Split(new char[]{'\\'});
+			String path = pMp3.filePath.TrimEnd(System.IO.Path.DirectorySeparatorChar);
+			String[] pathElements = path.Split(new char[]{System.IO.Path.DirectorySeparatorChar});
 			if (pathElements.Length >= 2)
 			{
 				pMp3.id3Album = pathElements[pathElements.Length - 1];

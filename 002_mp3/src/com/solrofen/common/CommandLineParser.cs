@@ -174,7 +174,7 @@ namespace com.solrofen.common
 		/// </summary>
 		protected void SetRegex()
 		{
-			string reg = @"[-]+" + _name;
+			string reg = @"^[-]+" + _name + "$";
 			_regex = new Regex(reg);
 		}
 		
