@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using mp3;
 using Xunit;
@@ -17,6 +18,37 @@ namespace SmartMp3Tagger.Tests
 			MP3Tagger tagger = new MP3Tagger(args);
 			Assert.True(tagger.Work());
 			return tagger;
+		}
+
+		/// <summary>Runs FCMP3Tagger.exe in the test's folder as a user does; returns what it printed.</summary>
+		string Program(out int exitCode, string arguments)
+		{
+			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + typeof(MP3TaggerConsole).Assembly.Location + "\" " + arguments);
+			start.UseShellExecute = false;
+			start.RedirectStandardOutput = true;
+			start.WorkingDirectory = files.Dir;
+			using (Process program = Process.Start(start))
+			{
+				string output = program.StandardOutput.ReadToEnd();
+				program.WaitForExit();
+				exitCode = program.ExitCode;
+				return output;
+			}
+		}
+
+		[Fact]
+		public void The_program_prints_the_usage_and_on_failure_the_log_path_and_exit_code_1()
+		{
+			int exitCode;
+			Assert.StartsWith(MP3Tagger.HELP, Program(out exitCode, ""));
+			Assert.Equal(0, exitCode);
+
+			string output = Program(out exitCode, "-artist X");
+
+			Assert.Equal(1, exitCode);
+			Assert.Contains("Sorry, an error occurred", output);
+			Assert.Contains("LOG FILE: " + Path.Combine(files.Dir, "FCMP3Tagger.log"), output);
+			Assert.Single(Directory.GetFiles(files.Dir, "FCMP3Tagger_*.log"));
 		}
 
 		[Fact]
