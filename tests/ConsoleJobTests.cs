@@ -47,8 +47,8 @@ namespace SmartMp3Tagger.Tests
 
 			Assert.Equal(1, exitCode);
 			Assert.Contains("Sorry, an error occurred", output);
-			Assert.Contains("LOG FILE: " + Path.Combine(files.Dir, "FCMP3Tagger.log"), output);
-			Assert.Single(Directory.GetFiles(files.Dir, "FCMP3Tagger_*.log"));
+			string log = Assert.Single(Directory.GetFiles(files.Dir, "FCMP3Tagger_*.log"));
+			Assert.Contains("LOG FILE: " + log + Environment.NewLine, output);
 		}
 
 		[Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -193,13 +194,32 @@ namespace SmartMp3Tagger.Tests
 		}
 
 		[Fact]
-		public void Help_About_shows_the_version()
+		public void Help_About_shows_the_version_and_Online_help_hands_the_page_to_xdg_open()
 		{
 			Get<MenuItem>("menuItem4").PerformClick();
 
 			AboutForm about = (AboutForm)Application.OpenForms[Application.OpenForms.Count - 1];
 			Assert.Contains("1.2.2", Ui.Get<Label>(about, "lblVersion").Text);
 			about.Close();
+
+			string bin = Path.Combine(files.Dir, "bin"), opened = Path.Combine(files.Dir, "opened.txt");
+			Directory.CreateDirectory(bin);
+			File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$@\" > " + opened + ".new && mv " + opened + ".new " + opened + "\n");
+			Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+			string path = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
+			try
+			{
+				Get<MenuItem>("menuItem3").PerformClick();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", path);
+			}
+			for (int i = 0; i < 100 && !File.Exists(opened); i++) Thread.Sleep(50);
+			Assert.Equal("http://updates.example/template.php?oid=mp3_smart_tagger", File.ReadAllText(opened).Trim());
+			Assert.False(window.IsDisposed);
+			Assert.Contains(window, new ArrayList(Application.OpenForms).ToArray());
 		}
 	}
 

@@ -1045,7 +1045,15 @@ namespace SmartMp3Tagger
 		{
 			string url = "http://updates.example/template.php?oid=mp3_smart_tagger";
 			System.Diagnostics.Process go = new System.Diagnostics.Process ();
-			go.StartInfo.FileName = url;
+			// Mono 6.6 and later no longer hand an address to the desktop's opener, so on Unix
+			// xdg-open is started with the address itself.
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+			{
+				go.StartInfo.FileName = "xdg-open";
+				go.StartInfo.Arguments = url;
+			}
+			else
+				go.StartInfo.FileName = url;
 			go.Start ();
 		}
 		private void miClearList_Click (object sender, System.EventArgs e)

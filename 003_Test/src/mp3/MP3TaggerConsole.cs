@@ -24,9 +24,8 @@ namespace mp3
 				else 
 				{
 					System.Console.WriteLine("Sorry, an error occurred. Check settings and try again!!");
-					// The log path is built from the current directory, so it only points at the
-					// log if the tool was run from there.
-					System.Console.WriteLine("LOG FILE: "+System.IO.Directory.GetCurrentDirectory()+System.IO.Path.DirectorySeparatorChar+tagger.LOG_FILE_NAME);
+					// The file the log writes to, with the date in its name once it has been written.
+					System.Console.WriteLine("LOG FILE: "+System.IO.Path.GetFullPath(mp3.util.Log.GetLogFile()));
 					System.Environment.Exit(1);
 				}
 			}
