@@ -225,8 +225,11 @@ namespace SmartMp3Tagger.Tests
 
 	public class UpdateCheckTests
 	{
-		[Fact]
-		public void A_newer_version_named_by_the_update_server_is_told_to_the_user()
+		/// <summary>
+		/// Opens the main window with the update server answering the page; returns the status bar's
+		/// text once the update checker has told the user something, and what message boxes said.
+		/// </summary>
+		static string Check(string page, List<string> shown, out string asked)
 		{
 			new Mp3Files();
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -236,38 +239,79 @@ namespace SmartMp3Tagger.Tests
 			HttpListener server = new HttpListener();
 			server.Prefixes.Add("http://*:" + port + "/");
 			server.Start();
-			string asked = null;
+			string url = null;
+			ManualResetEvent watched = new ManualResetEvent(false);
 			server.BeginGetContext(delegate (IAsyncResult request)
 			{
 				HttpListenerContext context = server.EndGetContext(request);
-				asked = context.Request.Url.Host + context.Request.Url.PathAndQuery;
-				byte[] page = Encoding.UTF8.GetBytes("<!--version_id>1.3.0</version_id--><!--download_url>http://127.0.0.1/new</download_url-->");
-				context.Response.OutputStream.Write(page, 0, page.Length);
+				url = context.Request.Url.Host + context.Request.Url.PathAndQuery;
+				watched.WaitOne(5000);
+				byte[] answer = Encoding.UTF8.GetBytes(page);
+				context.Response.OutputStream.Write(answer, 0, answer.Length);
 				context.Response.Close();
 			}, null);
 			IWebProxy proxy = WebRequest.DefaultWebProxy;
 			WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
-			List<string> shown = new List<string>();
 			TaggerForm window = new TaggerForm();
+			System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
+			StatusBar status = Ui.Get<StatusBar>(window, "statusBar");
+			Thread own = Thread.CurrentThread;
+			status.TextChanged += delegate { if (Thread.CurrentThread != own) shown.Add("status bar written by another thread"); };
+			watched.Set();
 			try
 			{
 				window.Show();
 				List<Form> before = new List<Form>(new Form[] { window });
-				for (int i = 0; i < 200 && shown.Count == 0; i++)
+				closer.Interval = 100;
+				closer.Tick += delegate { Ui.CloseNew(before, shown); };
+				closer.Start();
+				for (int i = 0; i < 200 && shown.Count == 0 && !status.Text.Contains("Update Checker"); i++)
 				{
 					Application.DoEvents();
-					Ui.CloseNew(before, shown);
 					Thread.Sleep(50);
 				}
+				asked = url;
+				return status.Text;
 			}
 			finally
 			{
+				closer.Dispose();
 				WebRequest.DefaultWebProxy = proxy;
 				server.Stop();
 				window.Dispose();
 			}
+		}
+
+		[Fact]
+		public void A_newer_version_named_by_the_update_server_is_told_to_the_user()
+		{
+			List<string> shown = new List<string>();
+			string asked;
+
+			// The update checker runs on its own thread: a form it touched directly would throw.
+			Control.CheckForIllegalCrossThreadCalls = true;
+			try
+			{
+				Assert.Equal("Ready", Check("<!--version_id>1.3.0</version_id--><!--download_url>http://127.0.0.1/new</download_url-->", shown, out asked));
+			}
+			finally
+			{
+				Control.CheckForIllegalCrossThreadCalls = false;
+			}
+
 			Assert.Equal("updates.example/software/sw_update.php?app=mp3_smart_tagger", asked);
 			Assert.Equal(new string[] { "A new version is available (1.3.0), you can download it from: \r\n\r\nhttp://127.0.0.1/new" }, shown.ToArray());
+		}
+
+		[Fact]
+		public void An_answer_the_update_checker_cannot_read_is_noted_in_the_status_bar()
+		{
+			List<string> shown = new List<string>();
+			string asked;
+
+			Assert.StartsWith("Ready (Update Checker: ", Check("<!--version_id>1.3.0", shown, out asked));
+
+			Assert.Empty(shown);
 		}
 	}
 }

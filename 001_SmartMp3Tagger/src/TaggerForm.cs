@@ -26,8 +26,9 @@ namespace SmartMp3Tagger
 			
 			// start a thread to check for software update
 			update_checker = new Thread (new ThreadStart (updateChecker));
-			// The thread starts after customInitialization, because updateChecker writes to
-			// statusBar.
+			// The thread starts after customInitialization and once the form has its handle,
+			// because updateChecker hands its status text and message to the form's thread.
+			CreateHandle ();
 			update_checker.Start ();
 		}
 		#region Thread to check for update
@@ -102,8 +103,9 @@ namespace SmartMp3Tagger
 						catch (System.Exception e)
 						{
 							// Parse errors are appended to the status text rather than replacing
-							// it, so the current status message stays visible.
-							statusBar.Text += " (Update Checker: " + e.Message + ")";
+							// it, so the current status message stays visible. The form's own
+							// thread writes it.
+							BeginInvoke (new MethodInvoker (delegate { statusBar.Text += " (Update Checker: " + e.Message + ")"; }));
 						}
 					}
 					
@@ -121,8 +123,9 @@ namespace SmartMp3Tagger
 					// check if a new version is available
 					if (newUpdate && !new_version_signalled)
 					{
-						MessageBox.Show (this, "A new version is available (" + newVersion + "), you can download it from: " + 
-							"\r\n\r\n" + dwnUrl, "Update Checker", MessageBoxButtons.OK, MessageBoxIcon.Information);
+						// The message is shown by the form's own thread, which owns the form.
+						Invoke (new MethodInvoker (delegate { MessageBox.Show (this, "A new version is available (" + newVersion + "), you can download it from: " + 
+							"\r\n\r\n" + dwnUrl, "Update Checker", MessageBoxButtons.OK, MessageBoxIcon.Information); }));
 						new_version_signalled = true;
 					}
 					
@@ -133,7 +136,9 @@ namespace SmartMp3Tagger
 			}
 			catch (System.Exception e)
 			{
-				statusBar.Text += " (Update Checker: " + e.Message + ")";
+				// Abort from Dispose ends the thread while the form closes, with nothing left to tell.
+				if (!(e is ThreadAbortException))
+					BeginInvoke (new MethodInvoker (delegate { statusBar.Text += " (Update Checker: " + e.Message + ")"; }));
 			}
 			finally
 			{
@@ -845,7 +850,7 @@ namespace SmartMp3Tagger
 				return false;
 			}
 			if (tbPattern.Text == "" && tbAlbum.Text == "" && tbArtist.Text == "" && tbTitle.Text == "" &&
-				tbYear.Text == "" && cbGenre.SelectedItem.ToString () == "" && tbRename.Text == "")
+				tbTrack.Text == "" && tbYear.Text == "" && cbGenre.SelectedItem.ToString () == "" && tbRename.Text == "")
 			{
 				MessageBox.Show (this, "You should specify how to work with files (all fields are empty)!!!", "Alert", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return false;
@@ -961,11 +966,17 @@ namespace SmartMp3Tagger
 			// line, which matches how miOpenJob_Click reads it back, one job per line.
 			StreamWriter sw = File.CreateText (filepath);
 			
-			for (int i = 0; i < lbJob.Items.Count; i++)
+			try
 			{
-				sw.WriteLine ((string)lbJob.Items[i]);
+				for (int i = 0; i < lbJob.Items.Count; i++)
+				{
+					sw.WriteLine ((string)lbJob.Items[i]);
+				}
 			}
-			sw.Close ();
+			finally
+			{
+				sw.Close ();
+			}
 		}
 		private void menuItem2_Click (object sender, System.EventArgs e)
 		{
@@ -1001,16 +1012,23 @@ namespace SmartMp3Tagger
 			string[] files = openFileDialog (JOB_FILE, false);
 			if (files != null && files.Length > 0)
 			{
-				saveJob (files[0]);
+				try
+				{
+					saveJob (files[0]);
+				}
+				catch (Exception x)
+				{
+					MessageBox.Show (this, x.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
 			}
 		}
 		private void boxList_KeyUp (object sender, System.Windows.Forms.KeyEventArgs e)
 		{
 			try
 			{
-				// Only the Cancel or Delete key removes items. The selection is copied first
+				// Only the Backspace or Delete key removes items. The selection is copied first
 				// because removing items changes SelectedItems.
-				if (e.KeyCode == Keys.Cancel || e.KeyCode == Keys.Delete)
+				if (e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete)
 				{				
 					ListBox box = (ListBox)sender;
 					ArrayList alSelected = new ArrayList (box.SelectedItems);
