@@ -70,6 +70,15 @@ namespace SmartMp3Tagger.Tests
 			}
 			// The larger old tag area is written over in place and the old ID3v1 tag replaced.
 			Assert.Equal(taggedLength, new FileInfo(tagged).Length);
+
+			// A value longer than the ID3v2 tag's room is cut to fit it.
+			string longTitle = files.Make("long.mp3");
+			Assert.False(Work("-title", new string('t', 1100), longTitle).HasErrors);
+			Assert.Matches("^t{900,}$", Mp3Files.ReadV2(longTitle).id3Title);
+			// A multi-byte code page gives more bytes than characters; the title keeps to its field.
+			string accented = files.Make("accented.mp3");
+			Work("-title", new string('\u00e9', 20), "-artist", "X", accented);
+			Assert.Equal("X", Mp3Files.ReadV1(accented).id3Artist);
 		}
 
 		[Fact]
@@ -123,7 +132,12 @@ namespace SmartMp3Tagger.Tests
 			Work("-track", "5", "-title", "Song", "-rename", "%N - %T", path);
 
 			Assert.False(File.Exists(path));
-			Assert.Equal("Song", Mp3Files.ReadV2(Path.Combine(files.Dir, "05 - Song.mp3")).id3Title);
+			string renamed = Path.Combine(files.Dir, "05 - Song.mp3");
+			Assert.Equal("Song", Mp3Files.ReadV2(renamed).id3Title);
+
+			// A file that already has the name its tags give keeps it.
+			Assert.False(Work("-rename", "%N - %T", renamed).HasErrors);
+			Assert.Equal(new string[] { renamed }, Directory.GetFiles(files.Dir, "*.mp3"));
 		}
 
 		[Fact]

@@ -31,6 +31,10 @@ namespace SmartMp3Tagger.Tests
 			Assert.True(tags.metaData_hasID3v1Tag && tags.metaData_hasID3v2Tag);
 			Assert.Equal(new object[] { "Title", "Artist", 4, 1999 }, new object[] { tags.id3Title, tags.id3Artist, tags.id3TrackNumber, tags.id3Year });
 			Assert.Equal(new object[] { "128", 44.1f, "Stereo" }, new object[] { tags.mpegBitRate, tags.mpegFrequency, tags.mpegChannels });
+
+			// Without an ID3v2 tag the frames start at the first byte that is not zero.
+			MP3 plain = Mp3Files.Read(files.Make("plain.mp3", new byte[5], Mp3Files.Frames(3)));
+			Assert.Equal(new object[] { false, 5, "128" }, new object[] { plain.metaData_hasID3v2Tag, plain.metaData_mpegFramesWithPaddingFileOffset, plain.mpegBitRate });
 		}
 
 		[Fact]
@@ -96,6 +100,7 @@ namespace SmartMp3Tagger.Tests
 		{
 			MP3 read = Mp3Files.Read(MakeTagged("a.mp3"));
 			read.id3Comment = "Note";
+			read.setTagValue(ID3v2.TIT3, "Subtitle");
 			BinaryFormatter formatter = new BinaryFormatter();
 			MemoryStream stream = new MemoryStream();
 			formatter.Serialize(stream, read);
@@ -107,6 +112,7 @@ namespace SmartMp3Tagger.Tests
 				new object[] { restored.id3Title, restored.id3Artist, restored.id3TrackNumber, restored.id3Year, restored.id3Comment, restored.fileComplete });
 			Assert.Equal(new object[] { read.mpegBitRate, read.mpegFrequency, read.mpegSeconds, read.mpegChannels },
 				new object[] { restored.mpegBitRate, restored.mpegFrequency, restored.mpegSeconds, restored.mpegChannels });
+			Assert.Equal("Subtitle", restored.getTagValue(ID3v2.TIT3));
 
 			ID3TagInfo info = new ID3TagInfo(files.Dir, "Artist - 07 - Title.mp3");
 			info.GetID3TagFromString("Artist - 07 - Title", "%S - %N - %T");

@@ -415,9 +415,9 @@ namespace mp3
 				newfile = newfile.Replace(GENRE, ToFileNamePart(GetGenreName(id3Genre)));
 				// Controllo per eliminare i caratteri di sistema se non riesce a sostituirli
 				if (newfile.IndexOf(@"%")==-1) {
-					if (System.IO.File.Exists(newfile)) {
-						// A name that is already taken gets "[2]" before the extension; a second
-						// clash is not checked.
+					if (newfile != oldfile && System.IO.File.Exists(newfile)) {
+						// A name that is already taken by another file gets "[2]" before the
+						// extension; a second clash is not checked.
 						newfile = newfile.Replace(".mp3", "[2].mp3");
 					}
 					System.IO.File.Move(oldfile, newfile);

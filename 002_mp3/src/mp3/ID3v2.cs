@@ -136,6 +136,8 @@ namespace mp3
 			}
 			else
 			{
+				// Without a tag the leading zeros are counted from the start of the file.
+				pFileStream.Seek(0L, System.IO.SeekOrigin.Begin);
 				byte[] buffTmp = new byte[4096];
 				int count = 0;
 				bool brk = false;
@@ -365,6 +367,11 @@ namespace mp3
 				return string.Empty;
 			byte b = buff[start];
 			
+			// UTF-16 text starts with a byte order mark, which picks the byte order and is not text.
+			if(b == 0x01 && len > 2 && buff[start + 1] == 0xFE && buff[start + 2] == 0xFF)
+				return Encoding.BigEndianUnicode.GetString (buff, start + 3, len - 3).Trim();
+			if(b == 0x01 && len > 2 && buff[start + 1] == 0xFF && buff[start + 2] == 0xFE)
+				return unicodeEncoder.GetString (buff, start + 3, len - 3).Trim();
 			if(b == 0x01)
 				return unicodeEncoder.GetString (buff, start + 1, len - 1).Trim();
 			if(b == 0x00)

@@ -86,6 +86,10 @@ namespace mp3
 			this.mpegFrequency		= (float)pInfo.GetDecimal("mpegFrequency");
 			this.mpegSeconds		= pInfo.GetInt32("mpegSeconds");	
 			this.mpegChannels		= pInfo.GetString("mpegChannels");
+			
+			// Every stored frame comes back as it was, also those that no property names.
+			foreach (SerializationEntry entry in pInfo)
+				if (entry.Name.StartsWith("tag.")) this.id3v2Tags[entry.Name.Substring(4)] = entry.Value;
 		}
 		
 		/// <summary>
@@ -353,7 +357,7 @@ namespace mp3
 
 		/// <summary>
 		/// Reads the properties rather than the fields, so the defaults and fallbacks are what get
-		/// stored.
+		/// stored; each frame of the tag table is stored too, under "tag." and its id.
 		/// </summary>
 		public void GetObjectData(SerializationInfo pInfo, StreamingContext pContext) 
 		{
@@ -388,6 +392,9 @@ namespace mp3
 			pInfo.AddValue("metaData_hasID3v2Tag", metaData_hasID3v2Tag);
 			pInfo.AddValue("metaData_mpegFramesFileOffset", metaData_mpegFramesFileOffset);
 			pInfo.AddValue("metaData_mpegFramesWithPaddingFileOffset", metaData_mpegFramesWithPaddingFileOffset);
+			
+			foreach (DictionaryEntry tag in id3v2Tags)
+				pInfo.AddValue("tag." + tag.Key, tag.Value);
 		}
 	}
 }

@@ -25,17 +25,19 @@ using System.IO;
                 }
             }
 
-            // Any open or read failure is written to the console and the method returns 0, so
-            // unreadable files all share checksum 0 and can be grouped as duplicates of each
-            // other.
+            // Any open or read failure is written to the console and thrown on, so an unreadable
+            // file gets no checksum to be grouped by.
+            Stream sInFile = null;
             try {
-                Stream sInFile = 
+                sInFile = 
                   new FileStream(sFileName.ToString(), FileMode.Open, FileAccess.Read);
                 res = FindCRC(sInFile);
                 sInFile.Close(); }
             catch (Exception e) {
+              if (sInFile != null) sInFile.Close();
               Console.WriteLine(e.Message);
-              Console.WriteLine("Error trying to use file"); }
+              Console.WriteLine("Error trying to use file");
+              throw; }
             return res;
         }
 
@@ -139,7 +141,9 @@ using System.IO;
                     j = 0;
 
                 } catch (Exception) {
-                    Console.WriteLine("Error Trying to calculate CRC"); }
+                    // The position does not move on after a failed read, so the error ends the loop.
+                    Console.WriteLine("Error Trying to calculate CRC");
+                    throw; }
             }
 
             return System.Convert.ToUInt32(crc32 ^ 0xffffffff);

@@ -123,6 +123,9 @@ using System.Threading;
                 catch (IOException) {
                     Console.WriteLine(" The device is not ready or the process is being used by another application");
                     return 0; }
+                catch (UnauthorizedAccessException) {
+                    Console.WriteLine(" Access denied to folder " + inFilePath);
+                    return 0; }
                  }
             else
             {
@@ -234,8 +237,11 @@ using System.Threading;
             ArrayList HashList;
             ArrayList KeysList;
  	        for (int i=0; i < inSet.Count; i++) {
-                // Use this specific set to build count
-                crckey = crc.CalculateCRC(inSet[i].ToString());
+                // Use this specific set to build count; a file that cannot be read is left out.
+                try {
+                    crckey = crc.CalculateCRC(inSet[i].ToString()); }
+                catch (Exception) {
+                    continue; }
                 if (HashSet.ContainsKey(crckey)) {
                     // Only Add here.
                     HashList = (ArrayList) HashSet[crckey];
@@ -288,21 +294,22 @@ using System.Threading;
             // overwritten.
             StreamWriter writer = new StreamWriter(sInName + "\\DupeOut.txt");
 
-            for (i=0; i < FilteredData.Count; i++) {
-                ArrayList mySet = (ArrayList) FilteredData[i];
+            try {
+                for (i=0; i < FilteredData.Count; i++) {
+                    ArrayList mySet = (ArrayList) FilteredData[i];
                 
-                writer.WriteLine("Set " + i + ":");
-                for (j=0; j < mySet.Count; j++) {
-                    mystr = j.ToString();
-                    mystr += ": ";
-                    mystr += mySet[j];
-                    writer.WriteLine(mystr);
+                    writer.WriteLine("Set " + i + ":");
+                    for (j=0; j < mySet.Count; j++) {
+                        mystr = j.ToString();
+                        mystr += ": ";
+                        mystr += mySet[j];
+                        writer.WriteLine(mystr);
 
+                    }
+                    writer.WriteLine();
                 }
-                writer.WriteLine();
-            }
-
-            writer.Close();
+            } finally {
+                writer.Close(); }
 
         }
         public void SaveAsHTML(string sInName) {
@@ -311,25 +318,26 @@ using System.Threading;
             // Paths are written unescaped into the href and the link text.
             StreamWriter writer = new StreamWriter(sInName + "\\DupeOut.html");
 
-            for (i=0; i < FilteredData.Count; i++) {
-                ArrayList mySet = (ArrayList) FilteredData[i];
+            try {
+                for (i=0; i < FilteredData.Count; i++) {
+                    ArrayList mySet = (ArrayList) FilteredData[i];
                 
-                writer.WriteLine("<table><tr><td colspan='2'>Set " + i + ":</td></tr>");
-                for (j=0; j < mySet.Count; j++) {
-                    mystr = "<tr><td>";
-                    mystr += j.ToString();
-                    mystr += "</td><td><a href='";
-                    mystr += mySet[j];
-                    mystr += "'>";
-                    mystr += mySet[j];
-                    mystr += "</a></td></tr>";
-                    writer.WriteLine(mystr);
+                    writer.WriteLine("<table><tr><td colspan='2'>Set " + i + ":</td></tr>");
+                    for (j=0; j < mySet.Count; j++) {
+                        mystr = "<tr><td>";
+                        mystr += j.ToString();
+                        mystr += "</td><td><a href='";
+                        mystr += mySet[j];
+                        mystr += "'>";
+                        mystr += mySet[j];
+                        mystr += "</a></td></tr>";
+                        writer.WriteLine(mystr);
 
+                    }
+                    writer.WriteLine("</table>");
                 }
-                writer.WriteLine("</table>");
-            }
-
-            writer.Close();
+            } finally {
+                writer.Close(); }
 
         }
         public void ListOut() {

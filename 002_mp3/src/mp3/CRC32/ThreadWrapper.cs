@@ -23,8 +23,11 @@ using System.Collections;
  	        // Files are read one after another within the set, so a set of large files keeps its
  	        // thread busy for a long time.
  	        for (int i=0; i < inSet.Count; i++) {
-                // Use this specific set to build count
-                crckey = crc.CalculateCRC(inSet[i].ToString());
+                // Use this specific set to build count; a file that cannot be read is left out.
+                try {
+                    crckey = crc.CalculateCRC(inSet[i].ToString()); }
+                catch (System.Exception) {
+                    continue; }
                 if (HashSet.ContainsKey(crckey)) {
                     // Only Add here.
                     HashList = (ArrayList) HashSet[crckey];

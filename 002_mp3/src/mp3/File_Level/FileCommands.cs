@@ -31,7 +31,8 @@ using System.Windows.Forms;
 
 
             // An ID3v1 tag is always 128 bytes: "TAG", title 30, artist 30, album 30, year 4,
-            // comment 28, a zero byte, track and genre.
+            // comment 28, a zero byte, track and genre. A text field keeps at most its own number
+            // of bytes, since a multi-byte code page can give more bytes than characters.
             int tagLen = 128;
 
             //TAG,TITLE,ARTIST,Album,Year,Comment,Genre
@@ -48,21 +49,21 @@ using System.Windows.Forms;
                 tstr = instEncoding.GetBytes(parammp3.id3Title.Substring(0, 30)); }
             else {
                 tstr = instEncoding.GetBytes(parammp3.id3Title); }
-            System.Array.Copy(tstr, 0, Tag_Bytes, 3, tstr.Length);
+            System.Array.Copy(tstr, 0, Tag_Bytes, 3, Math.Min(tstr.Length, 30));
 
             //ARTIST
             if (parammp3.id3Artist.Length > 30) {
                 tstr = instEncoding.GetBytes(parammp3.id3Artist.Substring(0, 30)); }
             else {
                 tstr = instEncoding.GetBytes(parammp3.id3Artist); }
-            System.Array.Copy(tstr, 0, Tag_Bytes, 33, tstr.Length);
+            System.Array.Copy(tstr, 0, Tag_Bytes, 33, Math.Min(tstr.Length, 30));
 
             //ALBUM
             if (parammp3.id3Album.Length > 30) {
                 tstr = instEncoding.GetBytes(parammp3.id3Album.Substring(0, 30)); }
             else {
                 tstr = instEncoding.GetBytes(parammp3.id3Album); }
-            System.Array.Copy(tstr, 0, Tag_Bytes, 63, tstr.Length);
+            System.Array.Copy(tstr, 0, Tag_Bytes, 63, Math.Min(tstr.Length, 30));
 
             //YEAR
             tstr = instEncoding.GetBytes(Convert.ToString(parammp3.id3Year));
@@ -88,7 +89,7 @@ using System.Windows.Forms;
             else {
                 tstr = new byte[0];
             }
-            System.Array.Copy(tstr, 0, Tag_Bytes, 97, tstr.Length);
+            System.Array.Copy(tstr, 0, Tag_Bytes, 97, Math.Min(tstr.Length, 28));
 
             //TRACK NUMBER
             Tag_Bytes[126] = Convert.ToByte(parammp3.id3TrackNumber);
@@ -99,7 +100,7 @@ using System.Windows.Forms;
                 Tag_Bytes[127] = 0;
             }
 
-            FileStream myFile;
+            FileStream myFile = null, smyFile = null;
 
             //ID3v2 data
             byte[] id3v2data = null;
@@ -142,14 +143,14 @@ using System.Windows.Forms;
                 byte[] value;
                 try { value = (byte[])v; }
                 catch { value = eAscii.GetBytes(v.ToString()); }
-                // A value that does not fit is cut down to the space left after the 8 header
-                // bytes. Example: 1024-byte buffer, write_index 1000, so at most 16 bytes are
-                // kept.
-                if (value.Length > id3v2data.Length - write_index - 8)
+                // A value that does not fit is cut down to the space left after the 10 frame
+                // header bytes and the encoding byte. Example: 1024-byte buffer, write_index 1000,
+                // so at most 13 bytes are kept.
+                if (value.Length > id3v2data.Length - write_index - 11)
                 {
                     byte[] temp = value;
-                    value = new byte[id3v2data.Length - write_index - 8];
-                    System.Array.Copy(temp, 0, value, 0, id3v2data.Length - write_index - 8);
+                    value = new byte[id3v2data.Length - write_index - 11];
+                    System.Array.Copy(temp, 0, value, 0, id3v2data.Length - write_index - 11);
                     System.Array.Clear(temp, 0, temp.Length);
 
                 }
@@ -204,7 +205,7 @@ using System.Windows.Forms;
                     if (!parammp3.metaData_hasID3v2Tag || write_index > parammp3.metaData_mpegFramesWithPaddingFileOffset) //Copy it
                     {
                         int read = 0; byte[] buffer = new byte[4096];
-                        FileStream smyFile = new FileStream(parammp3.fileComplete, FileMode.Open, FileAccess.Read, FileShare.Read, 4096);
+                        smyFile = new FileStream(parammp3.fileComplete, FileMode.Open, FileAccess.Read, FileShare.Read, 4096);
                         if (parammp3.metaData_hasID3v2Tag) smyFile.Seek(parammp3.metaData_mpegFramesWithPaddingFileOffset, SeekOrigin.Begin);
                         while (((read = smyFile.Read(buffer, 0, 4096))) > 0) myFile.Write(buffer, 0, read);
                         myFile.Close();
@@ -220,6 +221,9 @@ using System.Windows.Forms;
                 }
                 catch (Exception e)
                 {
+                    // The streams are closed so that a retry can open the file again.
+                    if (myFile != null) myFile.Close();
+                    if (smyFile != null) smyFile.Close();
                     Log.GetLogger().Write("Error adding ID3 tag v.2 to " + parammp3.fileComplete, e);
                     DialogResult r = MessageBox.Show("Unable to access:\r\n" + parammp3.fileComplete + "\r\nIs it read only or already open?", "Unable to Access File", MessageBoxButtons.AbortRetryIgnore);
                     // Retry goes back to the top and repeats both the v2 and the v1 writes; Ignore
@@ -249,6 +253,7 @@ using System.Windows.Forms;
                 }
                 catch (Exception e)
                 {
+                    if (myFile != null) myFile.Close();
                     Log.GetLogger().Write("Error adding ID3 tag v.1 to " + parammp3.fileComplete, e);
                     DialogResult r = MessageBox.Show("Unable to access:\r\n" + parammp3.fileComplete + "\r\nIs it read only or already open?", "Unable to Access File", MessageBoxButtons.AbortRetryIgnore);
                     if (r == DialogResult.Retry) continue;
@@ -268,9 +273,10 @@ using System.Windows.Forms;
 
         public static void DeleteID3v2Tag(MP3 amp3) {
             if (amp3.metaData_hasID3v2Tag) {
+                FileStream myFile = null;
                 try
                 {
-                    FileStream myFile = new FileStream(amp3.fileComplete, FileMode.Open, FileAccess.Write);
+                    myFile = new FileStream(amp3.fileComplete, FileMode.Open, FileAccess.Write);
                     // Overwrites the tag area with zeros in place; the file keeps its length and
                     // the tag bytes are not removed.
                     int length = amp3.metaData_mpegFramesFileOffset;
@@ -280,6 +286,7 @@ using System.Windows.Forms;
                     myFile.Close();
                 }
                 catch {
+                    if (myFile != null) myFile.Close();
                     MessageBox.Show("Unable to access:\r\n" + amp3.fileComplete + "\r\nIs it read only or already open?", "Unable to Access File");
                 }
             }

@@ -38,6 +38,9 @@ namespace mp3.MPEG
 					try
 					{
 						MP3 tmpmp3 = new MP3("none","none");
+						// The first header is read again, as a failed check below moves the offset on.
+						pFileStream.Seek(parammp3.metaData_mpegFramesWithPaddingFileOffset, System.IO.SeekOrigin.Begin);
+						filesize = getMPEGHeaderDetails(ref parammp3, pFileStream);
 						pFileStream.Seek(parammp3.metaData_mpegFramesWithPaddingFileOffset + filesize, System.IO.SeekOrigin.Begin);
 						getMPEGHeaderDetails(ref tmpmp3, pFileStream); // do we have a VBS??!
 						if(tmpmp3.mpegBitRate != parammp3.mpegBitRate)
@@ -62,6 +65,8 @@ namespace mp3.MPEG
 			{
 				byte[] mpegheader = new byte[4];
 				pFileStream.Read(mpegheader,0,4);
+				if(!checkFrameSync(mpegheader))
+					throw new Exception_NotAnmp3("No frame sync. This is not an mp3");
 			
 				float mpegAudio = getAudioVersion(mpegheader[1]);
 				int mpegLayer = getLayer(mpegheader[1]);
@@ -72,7 +77,8 @@ namespace mp3.MPEG
 				getProtectionBit(mpegheader[1]);
 				int FrameLength = (int) ((144 * mpegbitrate / parammp3.mpegFrequency) + isPadded);
 
-				if((mpegAudio == 2) | (mpegAudio == 2.5)) 
+				// MPEG 2 and 2.5 Layer III frames hold half the samples; Layer II keeps 1152.
+				if(((mpegAudio == 2) | (mpegAudio == 2.5)) && mpegLayer == 3) 
 				{
 					FrameLength = FrameLength / 2;
 				}

@@ -14,6 +14,7 @@ namespace mp3.util
 		#region Member variables
 
         static Log logger = null;
+        static readonly object loggerLock = new object();
         static String logfilepath = null;
 
         StreamWriter logFile = null;
@@ -32,9 +33,12 @@ namespace mp3.util
 
             DateTime now = DateTime.Now;
 
-            // The date goes before the last dot, so "tagger.log" on 05-03-2024 becomes
-            // "tagger_05-03-2024.log". A name with no dot gets "_05-03-2024.log" appended instead.
+            // The date goes before the last dot of the file name, so "tagger.log" on 05-03-2024
+            // becomes "tagger_05-03-2024.log". A file name with no dot gets "_05-03-2024.log"
+            // appended instead; a dot in a folder name does not count.
             int i = logfilepath.LastIndexOf(".");
+            if (i < logfilepath.LastIndexOfAny(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }))
+                i = -1;
 
             try
             {
@@ -56,13 +60,16 @@ namespace mp3.util
 		#endregion
 
         /// <summary>
-        /// The singleton is created lazily without a lock, so two threads making the first call at
-        /// the same moment could each build a Log.
+        /// The singleton is created lazily under a lock, so two threads making the first call at
+        /// the same moment share one Log.
         /// </summary>
         public static Log GetLogger()
         {
-            if (logger == null)
-                logger = new Log();
+            lock (loggerLock)
+            {
+                if (logger == null)
+                    logger = new Log();
+            }
             
             return logger;
         }
@@ -97,7 +104,7 @@ namespace mp3.util
 
             try
             {
-                string m = "[" + DateTime.Now.ToString("dd/MM/yyyy hh\\:mm\\:ss\\.fff") + "] - ";
+                string m = "[" + DateTime.Now.ToString("dd/MM/yyyy HH\\:mm\\:ss\\.fff") + "] - ";
                 logFile.Write(m + message);
 
                 if (ex != null)
