@@ -196,7 +196,7 @@ namespace SmartMp3Tagger.Tests
 		[Fact]
 		public void Help_About_shows_the_version_and_Online_help_hands_the_page_to_xdg_open()
 		{
-			Get<MenuItem>("menuItem4").PerformClick();
+			Get<MenuItem>("miAbout").PerformClick();
 
 			AboutForm about = (AboutForm)Application.OpenForms[Application.OpenForms.Count - 1];
 			Assert.Contains("1.2.2", Ui.Get<Label>(about, "lblVersion").Text);
@@ -210,7 +210,7 @@ namespace SmartMp3Tagger.Tests
 			Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
 			try
 			{
-				Get<MenuItem>("menuItem3").PerformClick();
+				Get<MenuItem>("miOnlineHelp").PerformClick();
 			}
 			finally
 			{

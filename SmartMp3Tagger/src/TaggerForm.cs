@@ -181,9 +181,9 @@ namespace SmartMp3Tagger
 			this.miSaveJob = new System.Windows.Forms.MenuItem ();
 			this.menuItem2 = new System.Windows.Forms.MenuItem ();
 			this.miExit = new System.Windows.Forms.MenuItem ();
+			this.miHelp = new System.Windows.Forms.MenuItem ();
+			this.miOnlineHelp = new System.Windows.Forms.MenuItem ();
 			this.miAbout = new System.Windows.Forms.MenuItem ();
-			this.menuItem3 = new System.Windows.Forms.MenuItem ();
-			this.menuItem4 = new System.Windows.Forms.MenuItem ();
 			this.groupBox2 = new System.Windows.Forms.GroupBox ();
 			this.tbAlbum = new System.Windows.Forms.TextBox ();
 			this.lblAlbum = new System.Windows.Forms.Label ();
@@ -247,13 +247,13 @@ namespace SmartMp3Tagger
 			this.mp3List.KeyPress += new System.Windows.Forms.KeyPressEventHandler (this.mp3List_KeyPress);
 			this.mp3List.DoubleClick += new System.EventHandler (this.mp3List_DoubleClick);
 			this.mp3List.KeyUp += new System.Windows.Forms.KeyEventHandler (this.boxList_KeyUp);
-			this.mp3List.MouseUp += new System.Windows.Forms.MouseEventHandler (this.mp3List_MouseDown);
+			this.mp3List.MouseUp += new System.Windows.Forms.MouseEventHandler (this.mp3List_MouseUp);
 			// 
 			// mainMenu1
 			// 
 			this.mainMenu1.MenuItems.AddRange (new System.Windows.Forms.MenuItem[] {
 				this.menuItem1,
-				this.miAbout});
+				this.miHelp});
 			// 
 			// menuItem1
 			// 
@@ -290,7 +290,7 @@ namespace SmartMp3Tagger
 			// 
 			this.miClearJob.Index = 3;
 			this.miClearJob.Text = "Clear job list";
-			this.miClearJob.Click += new System.EventHandler (this.menuItem2_Click);
+			this.miClearJob.Click += new System.EventHandler (this.miClearJob_Click);
 			// 
 			// miSaveJob
 			// 
@@ -309,25 +309,25 @@ namespace SmartMp3Tagger
 			this.miExit.Text = "Exit";
 			this.miExit.Click += new System.EventHandler (this.miExit_Click);
 			// 
+			// miHelp
+			// 
+			this.miHelp.Index = 1;
+			this.miHelp.MenuItems.AddRange (new System.Windows.Forms.MenuItem[] {
+				this.miOnlineHelp,
+				this.miAbout});
+			this.miHelp.Text = "Help";
+			// 
+			// miOnlineHelp
+			// 
+			this.miOnlineHelp.Index = 0;
+			this.miOnlineHelp.Text = "Online help";
+			this.miOnlineHelp.Click += new System.EventHandler (this.miOnlineHelp_Click);
+			// 
 			// miAbout
 			// 
 			this.miAbout.Index = 1;
-			this.miAbout.MenuItems.AddRange (new System.Windows.Forms.MenuItem[] {
-				this.menuItem3,
-				this.menuItem4});
-			this.miAbout.Text = "Help";
-			// 
-			// menuItem3
-			// 
-			this.menuItem3.Index = 0;
-			this.menuItem3.Text = "Online help";
-			this.menuItem3.Click += new System.EventHandler (this.miHelp_Click);
-			// 
-			// menuItem4
-			// 
-			this.menuItem4.Index = 1;
-			this.menuItem4.Text = "About";
-			this.menuItem4.Click += new System.EventHandler (this.miAbout_Click);
+			this.miAbout.Text = "About";
+			this.miAbout.Click += new System.EventHandler (this.miAbout_Click);
 			// 
 			// groupBox2
 			// 
@@ -451,7 +451,7 @@ namespace SmartMp3Tagger
 			this.tbYear.Size = new System.Drawing.Size (72, 20);
 			this.tbYear.TabIndex = 10;
 			this.tbYear.Text = "";
-			this.tbYear.TextChanged += new System.EventHandler (this.checkNumer);
+			this.tbYear.TextChanged += new System.EventHandler (this.checkNumber);
 			// 
 			// tbTrack
 			// 
@@ -464,7 +464,7 @@ namespace SmartMp3Tagger
 			this.tbTrack.Size = new System.Drawing.Size (38, 20);
 			this.tbTrack.TabIndex = 9;
 			this.tbTrack.Text = "";
-			this.tbTrack.Leave += new System.EventHandler (this.checkNumer);
+			this.tbTrack.Leave += new System.EventHandler (this.checkNumber);
 			// 
 			// tbTitle
 			// 
@@ -761,7 +761,7 @@ namespace SmartMp3Tagger
 				mp3List.EndUpdate();
 			}
 		}
-		private void mp3List_MouseDown (object sender, System.Windows.Forms.MouseEventArgs e)
+		private void mp3List_MouseUp (object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Right) 
 			{
@@ -978,7 +978,7 @@ namespace SmartMp3Tagger
 				sw.Close ();
 			}
 		}
-		private void menuItem2_Click (object sender, System.EventArgs e)
+		private void miClearJob_Click (object sender, System.EventArgs e)
 		{
 			lbJob.Items.Clear ();
 		}
@@ -1059,7 +1059,7 @@ namespace SmartMp3Tagger
 			AboutForm aform = new AboutForm ();
 			aform.Show ();
 		}
-		private void miHelp_Click (object sender, System.EventArgs e)
+		private void miOnlineHelp_Click (object sender, System.EventArgs e)
 		{
 			string url = "http://updates.example/template.php?oid=mp3_smart_tagger";
 			System.Diagnostics.Process go = new System.Diagnostics.Process ();
@@ -1095,7 +1095,7 @@ namespace SmartMp3Tagger
 		/// tbTrack's Leave. An empty box is accepted, and the message names the field through
 		/// AccessibleName.
 		/// </summary>
-		private void checkNumer (object sender, System.EventArgs e)
+		private void checkNumber (object sender, System.EventArgs e)
 		{
 			TextBox s = (TextBox)sender;
 			if (s.Text == "") return;
@@ -1131,7 +1131,7 @@ namespace SmartMp3Tagger
 		private System.Windows.Forms.MenuItem miSelectFiles;
 		private System.Windows.Forms.MenuItem miSaveJob;
 		private System.Windows.Forms.MenuItem miOpenJob;
-		private System.Windows.Forms.MenuItem miAbout;
+		private System.Windows.Forms.MenuItem miHelp;
 		private System.Windows.Forms.Panel panel1;
 		private System.Windows.Forms.Label label1;
         private System.Windows.Forms.TextBox tbArtist;
@@ -1152,8 +1152,8 @@ namespace SmartMp3Tagger
     	private System.Windows.Forms.StatusBar statusBar;
     	private System.Windows.Forms.MenuItem menuItem2;
     	private System.Windows.Forms.MenuItem miExit;
-    	private System.Windows.Forms.MenuItem menuItem3;
-    	private System.Windows.Forms.MenuItem menuItem4;
+    	private System.Windows.Forms.MenuItem miOnlineHelp;
+    	private System.Windows.Forms.MenuItem miAbout;
     	private System.Windows.Forms.MenuItem miClearList;
     	private System.Windows.Forms.SaveFileDialog saveFile;
 		#endregion
