@@ -193,7 +193,7 @@ namespace mp3
 			string numbers = @"(\d+)";
 			
 			// in case of Genre
-			string wordCaracters = @"([\w\s]+)";
+			string wordCharacters = @"([\w\s]+)";
 			
 			// Each pattern holds exactly one capture group, so group i of a match lines up with
 			// the i-th placeholder in the format.
@@ -203,7 +203,7 @@ namespace mp3
 			PlaceHolderToPattern[ARTIST]       = singleCap;
 			PlaceHolderToPattern[ALBUM]        = singleCap;
 			PlaceHolderToPattern[YEAR]         = numbers;
-			PlaceHolderToPattern[GENRE]        = wordCaracters;
+			PlaceHolderToPattern[GENRE]        = wordCharacters;
 			// Only SKIP may match an empty run, so a skipped part of the name can be absent.
 			PlaceHolderToPattern[SKIP]         = singleCapCanBeEmpty; 
         }
@@ -474,9 +474,8 @@ namespace mp3
 
 		public override string ToString()
 		{
-			string _toString = "Track:{0}, Title:{1}, Album:{2}, Author:{3}, Genre:{4}, Year:{5}, Filename:{6}";
 			return string.Format(
-				_toString,
+				"Track:{0}, Title:{1}, Album:{2}, Author:{3}, Genre:{4}, Year:{5}, Filename:{6}",
 				id3TrackNumber, id3Title, id3Album, id3Artist, GetGenreName(id3Genre), 
 				id3Year, fileFileName);
 		}		

@@ -30,11 +30,11 @@ namespace mp3 {
 				if (vTemp.Substring(0,3)=="TAG") 
 				{
 					parammp3.id3Title = vTemp.Substring(3,30).Trim();
-					parammp3.id3Title = removeNonPrinatbleCharacters(parammp3.id3Title);
+					parammp3.id3Title = removeNonPrintableCharacters(parammp3.id3Title);
 					parammp3.id3Artist = vTemp.Substring(33,30).Trim();
-					parammp3.id3Artist = removeNonPrinatbleCharacters(parammp3.id3Artist);
+					parammp3.id3Artist = removeNonPrintableCharacters(parammp3.id3Artist);
 					parammp3.id3Album = vTemp.Substring(63,30).Trim();
-					parammp3.id3Album = removeNonPrinatbleCharacters(parammp3.id3Album);
+					parammp3.id3Album = removeNonPrintableCharacters(parammp3.id3Album);
 					try 
 					{
 						parammp3.id3Year = System.Convert.ToInt32(vTemp.Substring(93,4).Trim());
@@ -44,7 +44,7 @@ namespace mp3 {
 						parammp3.id3Year = 0;
 					}
 					
-					parammp3.id3Comment = removeNonPrinatbleCharacters(vTemp.Substring(97,28).Trim());
+					parammp3.id3Comment = removeNonPrintableCharacters(vTemp.Substring(97,28).Trim());
 					
 					// Get the track number if supported in the MP3 file
 					if (vTemp[125]==0)
@@ -81,7 +81,7 @@ namespace mp3 {
 		/// Cuts the text at the first NUL character, because fields are padded with zeros rather
 		/// than spaces.
 		/// </summary>
-		private static string removeNonPrinatbleCharacters(string pString) 
+		private static string removeNonPrintableCharacters(string pString) 
 		{
 			int vNonPrintableCharacterIndex = pString.IndexOf(System.Convert.ToChar(0));
 

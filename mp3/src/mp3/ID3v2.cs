@@ -93,8 +93,8 @@ namespace mp3
 			pFileStream.Seek(0L,System.IO.SeekOrigin.Begin);
 			byte[] buff = new byte[10];
 			pFileStream.Read(buff,0,10);
-			string tmpid3ad = ID3v2.asciiEncoder.GetString(buff);
-			if(tmpid3ad.Substring(0,3) == "ID3")
+			string headerText = ID3v2.asciiEncoder.GetString(buff);
+			if(headerText.Substring(0,3) == "ID3")
 			{  
 				byte[] size = new byte[4];
 				System.Array.Copy(buff, 6,size,0,4);
@@ -321,8 +321,6 @@ namespace mp3
 			frame[0] = enc.GetString(buffFrame,0, 4);
 			System.Array.Copy(buff, startindex + 4, buffFrame, 0, 4);
 			int frameSize = ID3v2.convertFrameSizeToInt(buffFrame);
-			ID3v2.getSize(buffFrame);
-			ID3v2.convertFrameSizeToBytes(frameSize);
 			if(frameSize < 0 || frameSize > buff.Length - (startindex + 10))
 			{
 				frame[0] = null;

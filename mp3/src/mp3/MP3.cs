@@ -193,7 +193,7 @@ namespace mp3
 			set 
 			{
 				if (value!=null && !"".Equals(value)) {
-					id3v2Tags[ID3v2.COMM] = "eng" + (char)0 + value.ToString();
+					id3v2Tags[ID3v2.COMM] = "eng" + (char)0 + value;
 				} else {
 					id3v2Tags[ID3v2.COMM] = "eng" + (char)0 + "MP3 Smart Tagger (tagger.example)";
 				}

@@ -204,7 +204,7 @@ namespace mp3
 				}
 				catch
 				{}
-				_compilation.Add((ID3TagInfo)current);
+				_compilation.Add(current);
 
                 LOG("MP3 added: " + current);
             }
@@ -360,7 +360,7 @@ namespace mp3
             if (_cmdparser.GetParamValue("rename") != null)
             {
                 LOG("Starting rename files...");
-                string pattern = (string)_cmdparser.GetParamValue("rename").ToString();
+                string pattern = _cmdparser.GetParamValue("rename").ToString();
                 LOG("Format to use for renaming: " + pattern);
 
                 string oldFileName = "";
@@ -507,7 +507,7 @@ namespace mp3
 
 			Console.WriteLine(mp3.ToString());
 
-			MP3 m=(MP3)mp3;
+			MP3 m=mp3;
 			Console.WriteLine("Title:" + m.id3Title);
 			Console.WriteLine("Track#:" + m.id3TrackNumber);
 		}
@@ -529,9 +529,9 @@ namespace mp3
 			Console.WriteLine("param2="+cmdp.GetParamValue("param2"));
 			Console.WriteLine("flag1="+cmdp.GetParamValue("flag1"));
 
-			ArrayList A=(ArrayList)cmdp.GetArguments();
-			for(int i=0;i<A.Count;i++)
-				Console.WriteLine("arg"+i+"="+A[i]);
+			ArrayList arguments=cmdp.GetArguments();
+			for(int i=0;i<arguments.Count;i++)
+				Console.WriteLine("arg"+i+"="+arguments[i]);
 		}
 
 		/// <summary>
@@ -585,7 +585,7 @@ namespace mp3
 			}
 			
             string[] ret = new string[args.Count];
-			Array.Copy((Array)args.ToArray(),ret,ret.Length);
+			Array.Copy(args.ToArray(),ret,ret.Length);
 			
             return ret;
 		}
@@ -620,7 +620,7 @@ namespace mp3
 				{				
 					LOG_FILE.Close();
 				}
-				catch(Exception e)
+				catch(Exception)
 				{
 				}
 			}

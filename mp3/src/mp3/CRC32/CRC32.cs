@@ -30,7 +30,7 @@ using System.IO;
             Stream sInFile = null;
             try {
                 sInFile = 
-                  new FileStream(sFileName.ToString(), FileMode.Open, FileAccess.Read);
+                  new FileStream(sFileName, FileMode.Open, FileAccess.Read);
                 res = FindCRC(sInFile);
                 sInFile.Close(); }
             catch (Exception e) {

@@ -10,9 +10,7 @@ using System.Windows.Forms;
     {
         protected static System.Text.Encoding instEncoding;
         static FileCommands(){
-            // The ASCII encoding is replaced at once by the system default code page, so tag text
-            // is written with the local ANSI encoding.
-            instEncoding = new System.Text.ASCIIEncoding();
+            // Tag text is written with the system default code page, the local ANSI encoding.
             instEncoding = System.Text.Encoding.Default;
 
         }
@@ -100,7 +98,7 @@ using System.Windows.Forms;
                 Tag_Bytes[127] = 0;
             }
 
-            FileStream myFile = null, smyFile = null;
+            FileStream myFile = null, sourceFile = null;
 
             //ID3v2 data
             byte[] id3v2data = null;
@@ -205,11 +203,11 @@ using System.Windows.Forms;
                     if (!parammp3.metaData_hasID3v2Tag || write_index > parammp3.metaData_mpegFramesWithPaddingFileOffset) //Copy it
                     {
                         int read = 0; byte[] buffer = new byte[4096];
-                        smyFile = new FileStream(parammp3.fileComplete, FileMode.Open, FileAccess.Read, FileShare.Read, 4096);
-                        if (parammp3.metaData_hasID3v2Tag) smyFile.Seek(parammp3.metaData_mpegFramesWithPaddingFileOffset, SeekOrigin.Begin);
-                        while (((read = smyFile.Read(buffer, 0, 4096))) > 0) myFile.Write(buffer, 0, read);
+                        sourceFile = new FileStream(parammp3.fileComplete, FileMode.Open, FileAccess.Read, FileShare.Read, 4096);
+                        if (parammp3.metaData_hasID3v2Tag) sourceFile.Seek(parammp3.metaData_mpegFramesWithPaddingFileOffset, SeekOrigin.Begin);
+                        while (((read = sourceFile.Read(buffer, 0, 4096))) > 0) myFile.Write(buffer, 0, read);
                         myFile.Close();
-                        smyFile.Close();
+                        sourceFile.Close();
 
                         // The original is replaced only after the copy has finished and both
                         // streams are closed.
@@ -223,7 +221,7 @@ using System.Windows.Forms;
                 {
                     // The streams are closed so that a retry can open the file again.
                     if (myFile != null) myFile.Close();
-                    if (smyFile != null) smyFile.Close();
+                    if (sourceFile != null) sourceFile.Close();
                     Log.GetLogger().Write("Error adding ID3 tag v.2 to " + parammp3.fileComplete, e);
                     DialogResult r = MessageBox.Show("Unable to access:\r\n" + parammp3.fileComplete + "\r\nIs it read only or already open?", "Unable to Access File", MessageBoxButtons.AbortRetryIgnore);
                     // Retry goes back to the top and repeats both the v2 and the v1 writes; Ignore
@@ -240,10 +238,10 @@ using System.Windows.Forms;
                     byte[] tagStart = new byte[3];
                     // Checks the last 128 bytes for "TAG" so an existing v1 tag is overwritten
                     // instead of a second one being added.
-                    myFile.Seek(-128, SeekOrigin.End);
+                    myFile.Seek(-tagLen, SeekOrigin.End);
                     myFile.Read(tagStart, 0, 3);
                     bool hasID3 = (tagStart[0] == 'T') && (tagStart[1] == 'A') && (tagStart[2] == 'G');
-                    if (hasID3) myFile.Seek(-128, SeekOrigin.End);
+                    if (hasID3) myFile.Seek(-tagLen, SeekOrigin.End);
                     else myFile.Seek(0, SeekOrigin.End);
 
                     //Write id3v1 tag
@@ -311,7 +309,7 @@ using System.Windows.Forms;
 
 
 
-        private static void removeNonPrinatbleCharacters( ref String pString ){
+        private static void removeNonPrintableCharacters( ref String pString ){
             // Cuts the string at its first NUL character; an empty result is returned when the
             // string starts with a NUL.
             int index = pString.IndexOf((char) 0);

@@ -48,7 +48,7 @@ namespace mp3.util
                     logfilepath = logfilepath + "_" + now.ToString("dd-MM-yyyy") + ".log";
               
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 logfilepath = logfilepath + "_" + now.ToString("dd-MM-yyyy") + ".log";
             }
